@@ -1,0 +1,95 @@
+using UnityEngine;
+
+namespace GARTADOR
+{
+    [RequireComponent(typeof(GimmickParent))]
+    public class GimmickManager : MonoBehaviour
+    {
+        public new Camera camera;
+
+        [HideInInspector]
+        public GameObject LastSelectedGimmick;
+
+        GameObject GimmickHundler;
+
+        Vector3 GimmickOffset;
+
+        const int LayermaskToLand = 1 << 19;
+        const int LayerMasktoGimmick = 1 << 17;
+
+        public void ResetAllGimmick()
+        {
+            GetComponent<GimmickParent>().OnReset();
+        }
+
+        public void ResetGimmick()
+        {
+            if (LastSelectedGimmick != null)
+            {
+                LastSelectedGimmick.SendMessage("ResetGimmickPosition", SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        public void RotateRight()
+        {
+            if (LastSelectedGimmick == null)
+                return;
+            LastSelectedGimmick.transform.Rotate(0f, 2f, 0f);
+        }
+
+        public void RotateLeft()
+        {
+            if (LastSelectedGimmick == null)
+                return;
+            LastSelectedGimmick.transform.Rotate(0f, -2f, 0f);
+        }
+
+        void Update()
+        {
+            RaycastHit hit;
+            if (GimmickHundler != null)
+            {
+                if (IsHitMouseRay(LayermaskToLand, out hit))
+                {
+                    //ギミックを動かす
+
+                    GimmickHundler.transform.position = GimmickOffset + hit.point + hit.normal * 0.5f;
+                }
+                if (Input.GetMouseButtonDown(0))
+                {
+                    LastSelectedGimmick = GimmickHundler;
+                    GimmickHundler = null;
+                }
+                if (Input.GetMouseButtonDown(1))
+                {
+                    GimmickHundler.transform.Rotate(0, 30, 0);
+                }
+                if (Input.GetMouseButton(2))
+                {
+                    GimmickHundler.SendMessage("ResetGimmickPosition", SendMessageOptions.DontRequireReceiver);
+                    GimmickHundler = null;
+                }
+            }
+            else
+            {
+                if (IsHitMouseRay(LayerMasktoGimmick, out hit))
+                {
+                    if (Input.GetMouseButtonDown(0))
+                    {
+                        GimmickHundler = hit.collider.gameObject;
+                        LastSelectedGimmick = GimmickHundler;
+                        GimmickOffset.y = 0;
+                        //process to select gimmick
+                    }
+                }
+            }
+        }
+
+
+        bool IsHitMouseRay(int layerMask, out RaycastHit hit)
+        {
+            Ray ray = camera.ScreenPointToRay(Input.mousePosition);
+            return Physics.Raycast(ray, out hit, 1000f, layerMask);
+        }
+    }
+}
