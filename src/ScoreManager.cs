@@ -40,7 +40,14 @@ namespace GARTADOR
         //ゲーム終了時の処理
         public int pushScore()
         {
-            return 0;
+            int rank = Ranking.FindIndex(score => score < CurrentScore);
+            if (rank < 0)
+            {
+                return -1;
+            }
+            Ranking.Insert(rank, CurrentScore);
+            Ranking.RemoveAt(RankMax);
+            return rank;
         }
     }
 }
