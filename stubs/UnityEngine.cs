@@ -456,8 +456,9 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
-            var folder = Path.GetDirectoryName(Full(path));
-            return Directory.Exists(folder) ? Directory.GetFiles(folder).Where(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(Full(path))).Select(Open).FirstOrDefault() : null;
+            var full = Full(path);
+            var folder = Path.GetDirectoryName(full);
+            return Directory.Exists(folder) ? Directory.GetFiles(folder).Where(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full)).Select(Open).FirstOrDefault() : null;
         }
 
         public static Object[] LoadAll(string path, Type type) => Directory.Exists(Full(path)) ? Directory.GetFiles(Full(path), "*", SearchOption.AllDirectories).Select(Open).Where(type.IsInstanceOfType).ToArray() : new Object[0];
