@@ -444,7 +444,7 @@ namespace UnityEngine
     // Reads the Resources folder beside the program: .wav files are AudioClips, .mat files Materials.
     public static class Resources
     {
-        static string Full(string path) => Path.Combine(AppContext.BaseDirectory, "Resources", path.Replace('\\', '/'));
+        static string Full(string path) => Path.Combine(AppContext.BaseDirectory, "Resources", path);
 
         static Object Open(string file)
         {

@@ -16,16 +16,16 @@ namespace GARTADOR
             switch (myColor)
             {
                 case LaserColor.Color.White:
-                    GetComponent<MeshRenderer>().material = Resources.Load("Materials\\Crystal\\CrystalWhite") as Material;
+                    GetComponent<MeshRenderer>().material = Resources.Load("Materials/Crystal/CrystalWhite") as Material;
                     break;
                 case LaserColor.Color.Blue:
-                    GetComponent<MeshRenderer>().material = Resources.Load("Materials\\Crystal\\CrystalBlue") as Material;
+                    GetComponent<MeshRenderer>().material = Resources.Load("Materials/Crystal/CrystalBlue") as Material;
                     break;
                 case LaserColor.Color.Green:
-                    GetComponent<MeshRenderer>().material = Resources.Load("Materials\\Crystal\\CrystalGreen") as Material;
+                    GetComponent<MeshRenderer>().material = Resources.Load("Materials/Crystal/CrystalGreen") as Material;
                     break;
                 default:
-                    GetComponent<MeshRenderer>().material = Resources.Load("Materials\\Crystal\\CrystalRed") as Material;
+                    GetComponent<MeshRenderer>().material = Resources.Load("Materials/Crystal/CrystalRed") as Material;
                     break;
             }
         }
