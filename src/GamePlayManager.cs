@@ -70,7 +70,7 @@ namespace GARTADOR
         {
             switch (state)
             {
-                case GamePlayManager.State.Ready:
+                case State.Ready:
                     switch (routineNo)
                     {
                         case 0:
@@ -84,7 +84,7 @@ namespace GARTADOR
                         default:
                             return;
                     }
-                case GamePlayManager.State.GamePlay:
+                case State.GamePlay:
                     switch (routineNo)
                     {
                         case 0:
@@ -99,7 +99,7 @@ namespace GARTADOR
                         default:
                             return;
                     }
-                case GamePlayManager.State.Laser:
+                case State.Laser:
                     if (!IsControlable)
                         return;
                     if (Input.GetKeyDown(KeyCode.Z))
@@ -108,7 +108,7 @@ namespace GARTADOR
                         RuleManager.instance.Miss();
 
                     return;
-                case GamePlayManager.State.Miss:
+                case State.Miss:
                     switch (routineNo)
                     {
                         case 0:
@@ -121,8 +121,8 @@ namespace GARTADOR
                             break;
                     }
                     return;
-                case GamePlayManager.State.GameOver:
-                    switch (this.routineNo)
+                case State.GameOver:
+                    switch (routineNo)
                     {
                         case 0:
                             StartAnimation("Miss");
@@ -146,7 +146,7 @@ namespace GARTADOR
                             break;
                     }
                     return;
-                case GamePlayManager.State.Goal:
+                case State.Goal:
                     switch (routineNo)
                     {
                         case 0:
@@ -176,10 +176,9 @@ namespace GARTADOR
 
         private void ChangeState(State next)
         {
-            Debug.Log((object)("ChangeState:" + next.ToString()));
-            this.routineNo = 0;
-            State state = this.state;
-            this.state = next;
+            Debug.Log("ChangeState:" + next.ToString());
+            routineNo = 0;
+            state = next;
             switch (next)
             {
                 case State.Ready:
@@ -197,7 +196,7 @@ namespace GARTADOR
 
         private void StartAnimation(string name)
         {
-            Debug.Log((object)("StartAnim:" + name));
+            Debug.Log("StartAnim:" + name);
             canvasAnimator.SetTrigger(name);
         }
     }
