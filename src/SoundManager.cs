@@ -50,7 +50,7 @@ namespace GARTADOR
             }
             else
             {
-                UnityEngine.Debug.Log("Sound Missing :" + name);
+                Debug.Log("Sound Missing :" + name);
             }
         }
 
@@ -68,7 +68,7 @@ namespace GARTADOR
             }
             else
             {
-                UnityEngine.Debug.Log("BGM Missing :" + name);
+                Debug.Log("BGM Missing :" + name);
             }
 
         }
