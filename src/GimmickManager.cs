@@ -10,12 +10,12 @@ namespace GARTADOR
         [HideInInspector]
         public GameObject LastSelectedGimmick;
 
-        GameObject GimmickHundler;
+        GameObject HeldGimmick;
 
         Vector3 GimmickOffset;
 
-        const int LayermaskToLand = 1 << 19;
-        const int LayerMasktoGimmick = 1 << 17;
+        const int LayerMaskToLand = 1 << 19;
+        const int LayerMaskToGimmick = 1 << 17;
 
         public void ResetAllGimmick()
         {
@@ -47,37 +47,37 @@ namespace GARTADOR
         void Update()
         {
             RaycastHit hit;
-            if (GimmickHundler != null)
+            if (HeldGimmick != null)
             {
-                if (IsHitMouseRay(LayermaskToLand, out hit))
+                if (IsHitMouseRay(LayerMaskToLand, out hit))
                 {
                     //ギミックを動かす
 
-                    GimmickHundler.transform.position = GimmickOffset + hit.point + hit.normal * 0.5f;
+                    HeldGimmick.transform.position = GimmickOffset + hit.point + hit.normal * 0.5f;
                 }
                 if (Input.GetMouseButtonDown(0))
                 {
-                    LastSelectedGimmick = GimmickHundler;
-                    GimmickHundler = null;
+                    LastSelectedGimmick = HeldGimmick;
+                    HeldGimmick = null;
                 }
                 if (Input.GetMouseButtonDown(1))
                 {
-                    GimmickHundler.transform.Rotate(0, 30, 0);
+                    HeldGimmick.transform.Rotate(0, 30, 0);
                 }
                 if (Input.GetMouseButton(2))
                 {
-                    GimmickHundler.SendMessage("ResetGimmickPosition", SendMessageOptions.DontRequireReceiver);
-                    GimmickHundler = null;
+                    HeldGimmick.SendMessage("ResetGimmickPosition", SendMessageOptions.DontRequireReceiver);
+                    HeldGimmick = null;
                 }
             }
             else
             {
-                if (IsHitMouseRay(LayerMasktoGimmick, out hit))
+                if (IsHitMouseRay(LayerMaskToGimmick, out hit))
                 {
                     if (Input.GetMouseButtonDown(0))
                     {
-                        GimmickHundler = hit.collider.gameObject;
-                        LastSelectedGimmick = GimmickHundler;
+                        HeldGimmick = hit.collider.gameObject;
+                        LastSelectedGimmick = HeldGimmick;
                         GimmickOffset.y = 0;
                         //process to select gimmick
                     }
