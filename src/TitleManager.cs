@@ -28,16 +28,14 @@ namespace GARTADOR
                 case State.Title:
                     if (Utility.IsAnyInput())
                     {
+                        if (InfomationPrefab != null)
                         {
-                            if (InfomationPrefab != null)
-                            {
-                                Instantiate(InfomationPrefab, transform);
-                                state = State.Info;
-                            }
-                            else
-                            {
-                                GameStateManager.instance.StartGame();
-                            }
+                            Instantiate(InfomationPrefab, transform);
+                            state = State.Info;
+                        }
+                        else
+                        {
+                            GameStateManager.instance.StartGame();
                         }
                     }
                     break;
